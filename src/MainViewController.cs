@@ -44,6 +44,12 @@ namespace VPN_Sync_Mac
 			Internet = 2
 		}
 		
+		// The provider's server: "ServerUrl" in the user defaults, or the provider's own address.
+		internal static string ServerUrl
+		{
+			get { return NSUserDefaults.StandardUserDefaults.StringForKey("ServerUrl") ?? "https://vpn-host.example"; }
+		}
+		
 		public MainViewController (IntPtr handle) : base (handle)
 		{
 
@@ -240,7 +246,7 @@ namespace VPN_Sync_Mac
 						rtbSS.TextStorage.Append(new NSAttributedString(rm.GetString("frmMain.0025") + " " + s2.sIP + " : " + _json.iPortNum + "\n"));
 						rtbSS.TextStorage.Append(new NSAttributedString(rm.GetString("frmMain.0026") + " " + "aes-256-cfb" + "\n"));
 						rtbSS.TextStorage.Append(new NSAttributedString(rm.GetString("frmMain.0027") + " " + _json.sUsername + "\n"));
-						rtbSS.TextStorage.Append(new NSAttributedString(rm.GetString("frmMain.0021") + " " + s2.sServerName + "\n\n"));
+						rtbSS.TextStorage.Append(new NSAttributedString(rm.GetString("frmMain.0028") + " " + s2.sServerName + "\n\n"));
 					
 					}
 					btnSSupdate.Enabled = true;
@@ -518,7 +524,7 @@ namespace VPN_Sync_Mac
 			client.DownloadFileCompleted += new AsyncCompletedEventHandler(ServerListDownloadComplete);
 			
 			_tmpPath = System.IO.Path.GetTempPath();
-			client.DownloadFileAsync( new Uri("https://vpn-host.example/vpnchecker/serverlist3.txt"), System.IO.Path.Combine(_tmpPath, "serverlist3.txt"));
+			client.DownloadFileAsync( new Uri(ServerUrl + "/vpnchecker/serverlist3.txt"), System.IO.Path.Combine(_tmpPath, "serverlist3.txt"));
 		}
 
 		partial void btnRemoveAllServersClick (NSObject sender)
@@ -557,6 +563,8 @@ namespace VPN_Sync_Mac
 				}
 			}
 			_DataSource = new cServerTableDataSource(); 
+			ServerTable.DataSource = _DataSource;
+			ServerTable.Delegate = new cServerListTableDelegate(_DataSource);
 			ServerTable.ReloadData();
 			
 			if(bServersDeleted == true && bServerDeleteError == false)
@@ -618,7 +626,7 @@ namespace VPN_Sync_Mac
 		}
 		partial void btnUpdate_Click (NSObject sender)
 		{
-			NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl("https://vpn-host.example/wp/downloads/"));
+			NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl(ServerUrl + "/wp/downloads/"));
 		}
 		
 		partial void btnSSupdate_Click (NSObject sender)
