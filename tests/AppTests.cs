@@ -53,9 +53,9 @@ namespace VPN_Sync_Mac.Tests
 			return BitConverter.ToString (sha1.ComputeHash (System.Text.Encoding.UTF8.GetBytes (sMd5))).Replace ("-", "").Substring (0, 5);
 		}
 
-		private string [] Login (string sUsername, string sPIN = null)
+		private string Login (string sUsername, string sPIN = null)
 		{
-			return new [] { "type txtUsername " + sUsername, "type txtPIN " + (sPIN ?? PIN (sUsername)), "click btnLogin" };
+			return "type txtUsername " + sUsername + "\ntype txtPIN " + (sPIN ?? PIN (sUsername)) + "\nclick btnLogin";
 		}
 
 		[Fact]
@@ -80,6 +80,40 @@ namespace VPN_Sync_Mac.Tests
 		{
 			Directory.Delete (sLocal);
 			Assert.Contains ("Tunnelblick Missing", Run ());
+		}
+
+		[Fact]
+		public void SignInIsStoredEncryptedAndRestoredAtNextStart ()
+		{
+			Defaults ("ShowSpash=1");
+			string s = Run (Login ("alice"), "show");
+			Assert.Contains ("Logged in as: alice", s);
+			Assert.DoesNotContain ("alice", File.ReadAllText (_sHome + "/Library/Preferences/com.example.vpn-sync.defaults"));
+			s = Run ("show");
+			Assert.Contains ("You are logged in.", s);
+			Assert.Contains ("txtUsername: alice", s);
+			Assert.Contains ("btnLogin: Login (disabled)", s);
+			Assert.Contains ("btnSyncServers: Sync servers\n", s);
+		}
+
+		[Fact]
+		public void WrongPinAlertsAndTurnsLabelsRed ()
+		{
+			Defaults ("ShowSpash=1");
+			string s = Run (Login ("alice", "00000"), "1", "show");
+			Assert.Contains ("Login failed", s);
+			Assert.Contains ("lblPIN: PIN: [red]", s);
+			Assert.Contains ("btnSyncServers: Sync servers (disabled)", s);
+		}
+
+		[Fact]
+		public void ResetForgetsTheSignIn ()
+		{
+			Defaults ("ShowSpash=1");
+			Run (Login ("alice"), "click btnReset");
+			string s = Run ("show");
+			Assert.Contains ("You are NOT logged in.", s);
+			Assert.Contains ("btnReset: Reset (disabled)", s);
 		}
 	}
 }
