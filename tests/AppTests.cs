@@ -115,5 +115,59 @@ namespace VPN_Sync_Mac.Tests
 			Assert.Contains ("You are NOT logged in.", s);
 			Assert.Contains ("btnReset: Reset (disabled)", s);
 		}
+
+		[Fact]
+		public void SyncAnsweredYesDeletesOutdatedAndInstallsNew ()
+		{
+			Defaults ("ShowSpash=1");
+			Directory.CreateDirectory (sLocal + "/Alpha.tblk");
+			Directory.CreateDirectory (sLocal + "/Old.tblk");
+			string s = Run (Login ("alice"), "click btnSyncServers", "1", "1", "1", "show", "click Close", "show");
+			Assert.Contains ("Server: 203.0.113.40 : 8388\nEncryption: aes-256-cfb\nPassword: alice\nName: SS-Tokyo", s);
+			Assert.Contains ("Removed | Local | Old.tblk", s);
+			Assert.Contains ("Yes | Local | Alpha.tblk", s);
+			Assert.Contains (_sHome + "/Desktop/alice-Tunnelblick-keys", s);
+			Assert.Contains ("help.en-US.html#tunnelblick", s);
+			Assert.False (Directory.Exists (sLocal + "/Old.tblk"));
+			Assert.Contains ("remote 198.51.100.20", File.ReadAllText (_sHome + "/Desktop/alice-Tunnelblick-keys/Delta.tblk/Delta.ovpn"));
+			Assert.True (File.Exists (_sHome + "/Desktop/alice-Tunnelblick-keys/Echo.tblk/Echo.ovpn"));
+			Assert.False (Directory.Exists (_sHome + "/Desktop/alice-Tunnelblick-keys/Alpha.tblk"));
+		}
+
+		[Fact]
+		public void SyncAnsweredNoKeepsAllAndInstallsNothing ()
+		{
+			Defaults ("ShowSpash=1");
+			Directory.CreateDirectory (sLocal + "/Old.tblk");
+			string s = Run (Login ("bob"), "click btnSyncServers", "2", "2", "show");
+			Assert.Contains ("ShadowSocks is not enabled for your account.", s);
+			Assert.Contains ("No | Local | Old.tblk", s);
+			Assert.Contains ("New | Not Installed | Delta", s);
+			Assert.True (Directory.Exists (sLocal + "/Old.tblk"));
+			Assert.False (Directory.Exists (_sHome + "/Desktop/bob-Tunnelblick-keys"));
+		}
+
+		[Fact]
+		public void SyncWithoutServerListLogsError ()
+		{
+			Defaults ("ShowSpash=1");
+			Defaults ("ServerUrl=file://" + _sHome + "/nowhere");
+			Assert.Contains ("Error - server list download zero bytes", Run (Login ("bob"), "click btnSyncServers", "show"));
+		}
+
+		[Fact]
+		public void RemoveAllDeletesEveryConfigurationOnlyWhenConfirmed ()
+		{
+			Defaults ("ShowSpash=1");
+			Directory.CreateDirectory (sLocal + "/Alpha.tblk");
+			Directory.CreateDirectory (sShared + "/Gamma.tblk");
+			Run ("click btnRemoveAllServers", "2");
+			Assert.True (Directory.Exists (sLocal + "/Alpha.tblk"));
+			string s = Run (Login ("bob"), "click btnRemoveAllServers", "1", "1", "click btnSyncServers", "2", "show");
+			Assert.Contains ("[2] configurations were removed.", s);
+			Assert.False (Directory.Exists (sLocal + "/Alpha.tblk"));
+			Assert.False (Directory.Exists (sShared + "/Gamma.tblk"));
+			Assert.Contains ("New | Not Installed | Alpha", s);
+		}
 	}
 }
