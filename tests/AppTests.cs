@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace VPN_Sync_Mac.Tests
@@ -45,17 +47,10 @@ namespace VPN_Sync_Mac.Tests
 			return s;
 		}
 
-		private static string PIN (string sUsername)
-		{
-			var md5 = System.Security.Cryptography.MD5.Create ();
-			var sha1 = System.Security.Cryptography.SHA1.Create ();
-			string sMd5 = BitConverter.ToString (md5.ComputeHash (System.Text.Encoding.UTF8.GetBytes (sUsername))).Replace ("-", "").ToLower ();
-			return BitConverter.ToString (sha1.ComputeHash (System.Text.Encoding.UTF8.GetBytes (sMd5))).Replace ("-", "").Substring (0, 5);
-		}
-
+		// The PINs issued for stubs/server's users.
 		private string Login (string sUsername, string sPIN = null)
 		{
-			return "type txtUsername " + sUsername + "\ntype txtPIN " + (sPIN ?? PIN (sUsername)) + "\nclick btnLogin";
+			return "type txtUsername " + sUsername + "\ntype txtPIN " + (sPIN ?? (sUsername == "alice" ? "d3982" : "cbbf4")) + "\nclick btnLogin";
 		}
 
 		[Fact]
@@ -168,6 +163,31 @@ namespace VPN_Sync_Mac.Tests
 			Assert.False (Directory.Exists (sLocal + "/Alpha.tblk"));
 			Assert.False (Directory.Exists (sShared + "/Gamma.tblk"));
 			Assert.Contains ("New | Not Installed | Alpha", s);
+		}
+
+		[Fact]
+		public void UpdateCheckShowsUpdateOnlyForANewerVersion ()
+		{
+			Defaults ("ShowSpash=1");
+			string s = Run ("show", "click btnUpdate");
+			Assert.Contains ("lblUpdate: A new version is available. [red]\nbtnUpdate: Update\n", s);
+			Assert.Contains ("Opening file://" + sBase + "server/wp/downloads/", s);
+			Directory.CreateDirectory (_sHome + "/srv/vpnchecker");
+			File.WriteAllText (_sHome + "/srv/vpnchecker/version.json", "{\"sVersion\":\"1.0\"}");
+			Defaults ("ServerUrl=file://" + _sHome + "/srv");
+			Assert.Contains ("lblUpdate: You have the latest version. [rgb(0,148,0)]\nbtnUpdate: Update (hidden)", Run ("show"));
+		}
+
+		[Fact]
+		public void ShadowSocksExportWritesEachServerWithTheAccount ()
+		{
+			Defaults ("ShowSpash=1");
+			Assert.Contains ("help.en-US.html#shadowsocks", Run (Login ("alice"), "click btnSyncServers", "2", "click btnSSupdate", "show"));
+			JObject json = JObject.Parse (File.ReadAllText (_sHome + "/Desktop/alice_ssimport.json"));
+			Assert.Equal (1080, (int)json ["localPort"]);
+			Assert.Equal (new [] { "SS-Tokyo", "SS-Paris" }, json ["configs"].Select (c => (string)c ["remarks"]));
+			JToken cfg = json ["configs"] [1];
+			Assert.Equal ("198.51.100.50:8388 aes-256-cfb alice", cfg ["server"] + ":" + cfg ["server_port"] + " " + cfg ["method"] + " " + cfg ["password"]);
 		}
 	}
 }
