@@ -366,7 +366,7 @@ namespace VPN_Sync_Mac
 		{
 			foreach(cServerList s1 in _DataSource.ServerList)
 			{
-				if(s1._Valid == "No")
+				if(s1._Valid == rm.GetString("frmMain.0032"))
 				{
 					if(RemoveConfig(s1._Location, s1._Server))
 						s1._Valid = "Removed";

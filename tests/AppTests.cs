@@ -189,5 +189,25 @@ namespace VPN_Sync_Mac.Tests
 			JToken cfg = json ["configs"] [1];
 			Assert.Equal ("198.51.100.50:8388 aes-256-cfb alice", cfg ["server"] + ":" + cfg ["server_port"] + " " + cfg ["method"] + " " + cfg ["password"]);
 		}
+
+		[Fact]
+		public void LanguageSwitchRelabelsAndLastsToTheNextStart ()
+		{
+			Defaults ("ShowSpash=1");
+			Assert.Contains ("btnLogin: 登录", Run ("click 中文", "show"));
+			string s = Run ("show", "click Help", "show");
+			Assert.Contains ("boxUserInfo: 用户信息", s);
+			Assert.Contains ("help.zh-CN.html#using", s);
+			Assert.Contains ("btnLogin: Login", Run ("click English", "show"));
+		}
+
+		[Fact]
+		public void SyncInRussianDeletesOutdatedConfigurations ()
+		{
+			Defaults ("ShowSpash=1\nlanguage=ru-RU");
+			Directory.CreateDirectory (sLocal + "/Old.tblk");
+			Assert.Contains ("Removed | Local | Old.tblk", Run (Login ("bob"), "click btnSyncServers", "1", "2", "show"));
+			Assert.False (Directory.Exists (sLocal + "/Old.tblk"));
+		}
 	}
 }
