@@ -273,7 +273,7 @@ namespace AppKit
 				if (a [0] == "show")
 					Show (front);
 				else if (a [0] == "type" && v is NSTextField f)
-					f.StringValue = (sArg + " ").Substring (sArg.IndexOf (' ') + 1).Trim ();
+					f.StringValue = sArg.Contains (' ') ? sArg.Substring (sArg.IndexOf (' ') + 1) : "";
 				else if (a [0] == "click" && v is NSButton b) {
 					if (b.Enabled && !b.Hidden)
 						b.Click ();
