@@ -62,12 +62,10 @@ namespace VPN_Sync_Mac
 			GetLanguageCode();
 			GlobalizeApp();
 			
-			string _sVersion = "";
-			_sVersion = cAppVersionInfo.AppVersion;
+			string _sVersion = cAppVersionInfo.AppVersion;
 			lblVersion.StringValue = rm.GetString("frmMain.0008") + " " + _sVersion;
 					
-			Pkcs7Padding Padding = new Pkcs7Padding();
-			_padding = Padding;
+			_padding = new Pkcs7Padding();
 			_encoding = Encoding.UTF8;
 			
 			btnReset.Enabled = false;
@@ -322,7 +320,7 @@ namespace VPN_Sync_Mac
 	            _alert.AddButton(rm.GetString("frmMain.0031"));
 				_alert.AddButton(rm.GetString("frmMain.0032"));
 	            var res = _alert.RunModal ();
-	            if(res.ToString() == "1000")
+	            if(res == 1000)
 	            {
 	            	DeleteOldServers();
 	            }
@@ -339,7 +337,7 @@ namespace VPN_Sync_Mac
 				_alert.AddButton(rm.GetString("frmMain.0032"));
 				var res = _alert.RunModal();
 				Console.WriteLine(res.ToString());
-				if(res.ToString() == "1000")
+				if(res == 1000)
    				 {
 	    			DownloadNewServers();
 	   			}
@@ -380,7 +378,7 @@ namespace VPN_Sync_Mac
 		public void RefeshTable()
 		{
 			ServerTable.ReloadData();
-			string _sPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop).ToString()+ "/" + txtUsername.StringValue + "-Tunnelblick-keys";
+			string _sPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/" + txtUsername.StringValue + "-Tunnelblick-keys";
 						NSAlert _alert = new NSAlert() {
 						                AlertStyle = NSAlertStyle.Informational,
 						                InformativeText = rm.GetString("frmMain.0034"),
@@ -536,7 +534,7 @@ namespace VPN_Sync_Mac
 	            _alert.AddButton(rm.GetString("frmMain.0042"));
 	            _alert.AddButton(rm.GetString("frmMain.0043"));
 	            var res = _alert.RunModal ();
-	            if(res == 0x3E9)
+	            if(res == 1001)
 	            {
 	            	return;
 	            }
